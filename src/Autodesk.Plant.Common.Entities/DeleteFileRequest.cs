@@ -1,0 +1,9 @@
+namespace Autodesk.Plant.Common.Entities
+{
+    /// <summary>
+    /// A request to delete a stored object.
+    /// </summary>
+    public class DeleteFileRequest : StorageObjectRequest
+    {
+    }
+}

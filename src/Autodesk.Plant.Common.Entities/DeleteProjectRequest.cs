@@ -1,0 +1,9 @@
+namespace Autodesk.Plant.Common.Entities
+{
+    /// <summary>
+    /// A request to delete a project.
+    /// </summary>
+    public class DeleteProjectRequest : PlantProjectRequest
+    {
+    }
+}

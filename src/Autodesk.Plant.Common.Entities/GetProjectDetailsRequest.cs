@@ -1,0 +1,9 @@
+namespace Autodesk.Plant.Common.Entities
+{
+    /// <summary>
+    /// A request for the details of a project.
+    /// </summary>
+    public class GetProjectDetailsRequest : PlantProjectRequest
+    {
+    }
+}
