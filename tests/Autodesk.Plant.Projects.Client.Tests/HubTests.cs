@@ -24,6 +24,18 @@ namespace Autodesk.Plant.Projects.Client.Tests
             AssertDocument(await this.standIn.Client.GetA360Hubs(), "h1");
         }
 
+        [Fact]
+        public async Task GetsTheProjectsOfAHubAndOneProject()
+        {
+            await this.Seed("hubs/h1/projects", "projects of h1");
+            await this.Seed("hubs/h1/projects/p1", "p1");
+            var client = this.standIn.Client;
+
+            AssertDocument(await client.GetA360HubProjects("h1"), "projects of h1");
+            AssertDocument(await client.GetA360HubProject("h1", "p1"), "p1");
+            await Assert.ThrowsAsync<ArgumentException>(() => client.GetA360HubProject("h1", " "));
+        }
+
         private static void AssertDocument(JsonApiResponse response, string name)
         {
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);

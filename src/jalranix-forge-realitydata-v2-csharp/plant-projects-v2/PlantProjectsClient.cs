@@ -304,7 +304,7 @@ namespace Autodesk.Plant.Projects.Client
         public async Task<JsonApiResponse> GetA360HubProject(string hubId, string projectId, CancellationToken ctx = default(CancellationToken))
         {
             Check.IsNotNullOrWhitespace(hubId, nameof(hubId));
-            Check.IsNotNullOrWhitespace(hubId, nameof(projectId));
+            Check.IsNotNullOrWhitespace(projectId, nameof(projectId));
 
             var result = await _restClient.BuildRequest()
                                           .GET
