@@ -61,12 +61,5 @@ namespace Autodesk.Http
     /// </summary>
     public class HttpResponseException : Exception
     {
-        /// <summary>
-        /// Initializes a new instance of the <see cref="HttpResponseException"/> class.
-        /// </summary>
-        public HttpResponseException(string message)
-            : base(message)
-        {
-        }
     }
 }
