@@ -93,7 +93,8 @@ namespace StandInServer
             app.MapPut(ObjectPath + "/resumable", async (string bucketKey, string objectKey, HttpRequest request) =>
             {
                 var range = ContentRangeHeaderValue.Parse(request.Headers.ContentRange.ToString());
-                var session = store.Sessions.GetOrAdd(request.Headers["Session-Id"].ToString(), _ => new UploadSession(range.Length.Value));
+                var sessionId = request.Headers["Session-Id"].ToString();
+                var session = store.Sessions.GetOrAdd(sessionId, _ => new UploadSession(range.Length.Value));
                 var body = await ReadBytes(request);
                 lock (session)
                 {
@@ -105,7 +106,7 @@ namespace StandInServer
                     }
                 }
 
-                store.Sessions.TryRemove(request.Headers["Session-Id"].ToString(), out _);
+                store.Sessions.TryRemove(sessionId, out _);
                 store.Objects[$"{bucketKey}/{objectKey}"] = session.Bytes;
                 return Results.Ok();
             });
