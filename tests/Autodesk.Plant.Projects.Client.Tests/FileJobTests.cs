@@ -4,9 +4,13 @@ namespace Autodesk.Plant.Projects.Client.Tests
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using System.Net;
     using System.Net.Http;
+    using System.Net.Sockets;
     using System.Threading.Tasks;
+    using Autodesk.Http;
     using Autodesk.Plant.Common.Entities;
+    using Microsoft.Extensions.DependencyInjection;
     using Xunit;
 
     public class FileJobTests : IClassFixture<StandIn>
@@ -46,6 +50,29 @@ namespace Autodesk.Plant.Projects.Client.Tests
                 new[] { (0L, 1023L), (1024L, 2047L), (2048L, 3071L), (3072L, 4095L), (4096L, 4195L) },
                 reports.Select(x => (x.StartBytes, x.EndBytes)).OrderBy(x => x.Item1));
             Assert.All(reports, x => Assert.False(x.HasErrors));
+        }
+
+        [Fact]
+        public async Task UploadFileThrowsWhenTheStorageServiceCannotBeReached()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var options = new RestClientOptions { BaseAddress = new Uri($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/") };
+            listener.Stop();
+            var services = new ServiceCollection();
+            services.AddPlantProjectsClient(options, options);
+            var reports = new Reports();
+
+            using (var client = services.BuildServiceProvider().GetRequiredService<IPlantProjectsClient>())
+            {
+                client.ContentRangeDividerInBytes = 1024;
+                await Task.WhenAll(
+                    Assert.ThrowsAsync<HttpRequestException>(() => client.UploadFile(Upload("unsent-small", Bytes(100)), reports)),
+                    Assert.ThrowsAsync<HttpRequestException>(() => client.UploadFile(Upload("unsent-large", Bytes(2048)), reports)));
+            }
+
+            Assert.Equal(3, reports.Count);
+            Assert.All(reports, x => Assert.True(x.HasErrors));
         }
 
         [Fact]

@@ -170,6 +170,7 @@ namespace Autodesk.Plant.Projects.Client
                         catch (Exception)
                         {
                             info.HasErrors = true;
+                            throw;
                         }
                         finally
                         {
@@ -845,6 +846,7 @@ namespace Autodesk.Plant.Projects.Client
             catch (Exception)
             {
                 info.HasErrors = true;
+                throw;
             }
             finally
             {
