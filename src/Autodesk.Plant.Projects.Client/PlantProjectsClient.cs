@@ -152,8 +152,7 @@ namespace Autodesk.Plant.Projects.Client
                     if (contentLength <= (long)ContentRangeDividerInBytes)
 
                     {
-                        var minSize = contentLength;
-                        ProgressInfo info = new ProgressInfo(0, request.FileName, contentLength, minSize, 1, 0, contentLength - 1);
+                        ProgressInfo info = new ProgressInfo(0, request.FileName, contentLength, contentLength, 1, 0, contentLength - 1);
 
                         await _uploadThrottle.WaitAsync(ctx).ConfigureAwait(false);
                         try
