@@ -13,11 +13,11 @@ namespace Autodesk.Plant.Projects.Client.Tests
     using Microsoft.Extensions.DependencyInjection;
     using Xunit;
 
-    public class FileJobTests : IClassFixture<StandIn>
+    public class FileTransferTests : IClassFixture<StandIn>
     {
         private readonly StandIn standIn;
 
-        public FileJobTests(StandIn standIn)
+        public FileTransferTests(StandIn standIn)
         {
             this.standIn = standIn;
         }
