@@ -8,9 +8,7 @@ namespace Autodesk.Plant.Projects.Client.Tests
     using System.Net.Http;
     using System.Net.Sockets;
     using System.Threading.Tasks;
-    using Autodesk.Http;
     using Autodesk.Plant.Common.Entities;
-    using Microsoft.Extensions.DependencyInjection;
     using Xunit;
 
     public class FileTransferTests : IClassFixture<StandIn>
@@ -57,13 +55,11 @@ namespace Autodesk.Plant.Projects.Client.Tests
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            var options = new RestClientOptions { BaseAddress = new Uri($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/") };
+            var address = new Uri($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/");
             listener.Stop();
-            var services = new ServiceCollection();
-            services.AddPlantProjectsClient(options, options);
             var reports = new Reports();
 
-            using (var client = services.BuildServiceProvider().GetRequiredService<IPlantProjectsClient>())
+            using (var client = StandIn.CreateClient(address))
             {
                 client.ContentRangeDividerInBytes = 1024;
                 await Task.WhenAll(

@@ -22,10 +22,7 @@ namespace Autodesk.Plant.Projects.Client.Tests
             this.Store = this.app.Services.GetRequiredService<Store>();
             this.Http = new HttpClient { BaseAddress = new Uri(this.app.Urls.First()) };
 
-            var services = new ServiceCollection();
-            var options = new RestClientOptions { BaseAddress = this.Http.BaseAddress };
-            services.AddPlantProjectsClient(options, options);
-            this.Client = services.BuildServiceProvider().GetRequiredService<IPlantProjectsClient>();
+            this.Client = CreateClient(this.Http.BaseAddress);
         }
 
         public IPlantProjectsClient Client { get; }
@@ -33,6 +30,17 @@ namespace Autodesk.Plant.Projects.Client.Tests
         public Store Store { get; }
 
         public HttpClient Http { get; }
+
+        /// <summary>
+        /// Registers the client as callers do, with both services at the given address, and returns it.
+        /// </summary>
+        public static IPlantProjectsClient CreateClient(Uri baseAddress)
+        {
+            var services = new ServiceCollection();
+            var options = new RestClientOptions { BaseAddress = baseAddress };
+            services.AddPlantProjectsClient(options, options);
+            return services.BuildServiceProvider().GetRequiredService<IPlantProjectsClient>();
+        }
 
         public void Dispose()
         {
